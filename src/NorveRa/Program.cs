@@ -99,6 +99,7 @@ namespace ConsoleApp3
                 int i666Num = Convert.ToInt32(keylength) - keyname.Length;
                 for (int arrreri = 0; arrreri < keynamearr.Count; arrreri++)
                 {
+                    i666 = 0;
                     switch (i666Num)
                     {
                         case 1:
@@ -252,7 +253,7 @@ namespace ConsoleApp3
                 Console.SetCursorPosition(0, editInfo);
                 Console.Write("-----正在查找域名：" + key[Convert.ToInt32(i)] + "中-----");
                 //API
-                string url = "https://qcwss.cloud.tencent.com/domain/ajax/newdomain?action=CheckDomainAvailable&from=domain_buy&csrfCode=YOUR_CSRF_CODE&uin=YOUR_UIN&_=1602572499053&mc_gtk=YOUR_CSRF_CODE";
+                string url = ConfigurationManager.AppSettings["ApiUrl"];
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("action", "CheckDomainAvailable");
                 dic.Add("DomainName", key[Convert.ToInt32(i)]);
