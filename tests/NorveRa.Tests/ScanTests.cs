@@ -31,10 +31,6 @@ namespace NorveRa.Tests
     {
         private string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "norvera-" + Guid.NewGuid().ToString("N"))).FullName;
 
-        public ScanTests(DomainApiServer server)
-        {
-        }
-
         public void Dispose()
         {
             Directory.Delete(folder, true);
