@@ -89,7 +89,7 @@ namespace ConsoleApp3
                     Console.WriteLine("错误，请重试");
                     return;
             }
-            if (keyname.Length == 4)
+            if (keyname.Length > 4)
             {
                 key.Add(keyname);
             }
@@ -102,6 +102,12 @@ namespace ConsoleApp3
                     i666 = 0;
                     switch (i666Num)
                     {
+                        case 0:
+                            key = new List<string>();
+                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + keynamearr[arrreri])
+                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + keynamearr[arrreri]))
+                                key.Add(keyname + keynamearr[arrreri]);
+                            break;
                         case 1:
                             key = new List<string>();
                             for (int i = 0; i < constant.Count; i++)
@@ -222,6 +228,7 @@ namespace ConsoleApp3
                     }
                     Console.WriteLine("查找" + keynamearr[arrreri] + "后缀中，查询到的会直接输出出来");
                     int i1 = 0;
+                    List<Thread> threads = new List<Thread>();
                     while (i1 < key.Count)
                     {
                         try
@@ -229,6 +236,7 @@ namespace ConsoleApp3
                             ParameterizedThreadStart t1 = new ParameterizedThreadStart(Calculate);
                             Thread t = new Thread(t1);
                             t.Start(i1);
+                            threads.Add(t);
                             Thread.Sleep(TTime);
                         }
                         catch (Exception e)
@@ -237,6 +245,8 @@ namespace ConsoleApp3
                         }
                         i1++;
                     };
+                    foreach (var thread in threads) //等本后缀查完再换下一个后缀的 key
+                        thread.Join();
                 }
             }
 
@@ -260,7 +270,14 @@ namespace ConsoleApp3
                 dic.Add("Period", "1");
                 dic.Add("RequestFrom", "buy");
                 dic.Add("sys_type", "1");
-                var data = Post(url, dic);
+                var data = "";
+                try
+                {
+                    data = Post(url, dic);
+                }
+                catch (Exception e2)
+                {
+                }
                 var model = Newtonsoft.Json.JsonConvert.DeserializeObject<apimodel>(data);
                 if (model != null)
                 {

@@ -7,7 +7,8 @@ using Xunit;
 
 namespace NorveRa.Tests
 {
-    // Starts the stand-in domain API for the tests, and sets the built program's ThreadTime low so that a scan is quick.
+    // Starts the stand-in domain API for the tests, and sets the built program's ThreadTime to 0, so that the look-ups
+    // of a suffix run at once, as they do when the API answers slower than ThreadTime.
     public class DomainApiServer : IDisposable
     {
         private Process stub;
@@ -15,7 +16,7 @@ namespace NorveRa.Tests
         public DomainApiServer()
         {
             string config = Path.Combine(AppContext.BaseDirectory, "NorveRa.dll.config");
-            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "key=\"ThreadTime\" value=\"\\d+\"", "key=\"ThreadTime\" value=\"10\""));
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "key=\"ThreadTime\" value=\"\\d+\"", "key=\"ThreadTime\" value=\"0\""));
             stub = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "DomainApi.dll") + "\"") { RedirectStandardOutput = true });
             stub.StandardOutput.ReadLine(); //DomainApi listening on ...
         }
@@ -69,6 +70,36 @@ namespace NorveRa.Tests
             Assert.Equal(new[] { "aab.com", "abc.com", "abz.com" }, Names("bcz"));
             Assert.Equal(69, Names("cz").Length);
             Assert.All(Names("cz"), n => Assert.Matches("^(.ab|ab.)\\.com$", n));
+        }
+
+        [Fact]
+        public void FullLengthNameIsLookedUpWithTheSuffix()
+        {
+            string output = Run("abcd\n4\n1\n\n");
+
+            Assert.Contains("abcd.com可以注册,第一年价格：55", output);
+            Assert.Equal(new[] { "abcd.com" }, Names("cz"));
+        }
+
+        [Fact]
+        public void UnreachableApiLeavesTheNamesForARerun()
+        {
+            string config = Path.Combine(AppContext.BaseDirectory, "NorveRa.dll.config");
+            string settings = File.ReadAllText(config);
+            File.WriteAllText(config, settings.Replace("localhost:5080", "localhost:9"));
+            string output;
+            try
+            {
+                output = Run("ab\n3\n1\n\n");
+            }
+            finally
+            {
+                File.WriteAllText(config, settings);
+            }
+
+            Assert.Contains("查找完毕", output);
+            Assert.Empty(Names("cz"));
+            Assert.Empty(Names("bcz"));
         }
 
         [Fact]
