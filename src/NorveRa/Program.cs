@@ -95,12 +95,12 @@ namespace ConsoleApp3
             }
             else
             {
-                int i666 = 0;
-                int i666Num = Convert.ToInt32(keylength) - keyname.Length;
+                int addAfter = 0;
+                int addCount = Convert.ToInt32(keylength) - keyname.Length;
                 for (int arrreri = 0; arrreri < keynamearr.Count; arrreri++)
                 {
-                    i666 = 0;
-                    switch (i666Num)
+                    addAfter = 0;
+                    switch (addCount)
                     {
                         case 0:
                             key = new List<string>();
@@ -112,7 +112,7 @@ namespace ConsoleApp3
                             key = new List<string>();
                             for (int i = 0; i < constant.Count; i++)
                             {
-                                if (i666 == 0) //先往前加一个，再往后加一个
+                                if (addAfter == 0) //先往前加一个，再往后加一个
                                 {
                                     if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + keyname + keynamearr[arrreri])
                                         && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + keyname + keynamearr[arrreri]))
@@ -124,10 +124,10 @@ namespace ConsoleApp3
                                         && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + keynamearr[arrreri]))
                                         key.Add(keyname + constant[i] + keynamearr[arrreri]);
                                 }
-                                if (i == constant.Count - 1 && i666 == 0)
+                                if (i == constant.Count - 1 && addAfter == 0)
                                 {
                                     i = -1;
-                                    i666 = 1;
+                                    addAfter = 1;
                                 }
                             }
                             break;
@@ -135,10 +135,10 @@ namespace ConsoleApp3
                             key = new List<string>();
                             for (int i = 0; i < constant.Count; i++)
                             {
-                                i666 = 0;
+                                addAfter = 0;
                                 for (int q = 0; q < constant.Count; q++)
                                 {
-                                    if (i666 == 0) //先往前加一个，再往后加一个
+                                    if (addAfter == 0) //先往前加一个，再往后加一个
                                     {
                                         if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + keyname + keynamearr[arrreri])
                                             && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + keyname + keynamearr[arrreri]))
@@ -150,10 +150,10 @@ namespace ConsoleApp3
                                             && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + keynamearr[arrreri]))
                                             key.Add(keyname + constant[i] + constant[q] + keynamearr[arrreri]);
                                     }
-                                    if (q == constant.Count - 1 && i666 == 0)
+                                    if (q == constant.Count - 1 && addAfter == 0)
                                     {
                                         q = -1;
-                                        i666 = 1;
+                                        addAfter = 1;
                                     }
                                 }
                             }
@@ -166,7 +166,7 @@ namespace ConsoleApp3
                                 {
                                     for (int r = 0; r < constant.Count; r++)
                                     {
-                                        if (i666 == 0) //先往前加一个，再往后加一个
+                                        if (addAfter == 0) //先往前加一个，再往后加一个
                                         {
                                             if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + keyname + keynamearr[arrreri])
                                                 && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + keyname + keynamearr[arrreri]))
@@ -179,10 +179,10 @@ namespace ConsoleApp3
                                                 key.Add(keyname + constant[i] + constant[q] + constant[r] + keynamearr[arrreri]);
                                         }
 
-                                        if (r == constant.Count - 1 && q == constant.Count - 1 && i == constant.Count - 1 && i666 == 0)
+                                        if (r == constant.Count - 1 && q == constant.Count - 1 && i == constant.Count - 1 && addAfter == 0)
                                         {
                                             i = -1;
-                                            i666 = 1;
+                                            addAfter = 1;
                                         }
 
                                     }
@@ -199,7 +199,7 @@ namespace ConsoleApp3
                                     {
                                         for (int t = 0; t < constant.Count; t++)
                                         {
-                                            if (i666 == 0) //先往前加一个，再往后加一个
+                                            if (addAfter == 0) //先往前加一个，再往后加一个
                                             {
                                                 if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[arrreri])
                                                     && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[arrreri]))
@@ -212,10 +212,10 @@ namespace ConsoleApp3
                                                     key.Add(keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[arrreri]);
                                             }
 
-                                            if (t == constant.Count - 1 && r == constant.Count - 1 && q == constant.Count - 1 && i == constant.Count - 1 && i666 == 0)
+                                            if (t == constant.Count - 1 && r == constant.Count - 1 && q == constant.Count - 1 && i == constant.Count - 1 && addAfter == 0)
                                             {
                                                 i = -1;
-                                                i666 = 1;
+                                                addAfter = 1;
                                             }
 
                                         }
