@@ -97,16 +97,16 @@ namespace ConsoleApp3
             {
                 int addAfter = 0;
                 int addCount = Convert.ToInt32(keylength) - keyname.Length;
-                for (int arrreri = 0; arrreri < keynamearr.Count; arrreri++)
+                for (int suffixIndex = 0; suffixIndex < keynamearr.Count; suffixIndex++)
                 {
                     addAfter = 0;
                     switch (addCount)
                     {
                         case 0:
                             key = new List<string>();
-                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + keynamearr[arrreri])
-                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + keynamearr[arrreri]))
-                                key.Add(keyname + keynamearr[arrreri]);
+                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + keynamearr[suffixIndex])
+                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + keynamearr[suffixIndex]))
+                                key.Add(keyname + keynamearr[suffixIndex]);
                             break;
                         case 1:
                             key = new List<string>();
@@ -114,15 +114,15 @@ namespace ConsoleApp3
                             {
                                 if (addAfter == 0) //先往前加一个，再往后加一个
                                 {
-                                    if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + keyname + keynamearr[arrreri])
-                                        && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + keyname + keynamearr[arrreri]))
-                                        key.Add(constant[i] + keyname + keynamearr[arrreri]);
+                                    if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + keyname + keynamearr[suffixIndex])
+                                        && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + keyname + keynamearr[suffixIndex]))
+                                        key.Add(constant[i] + keyname + keynamearr[suffixIndex]);
                                 }
                                 else
                                 {
-                                    if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + keynamearr[arrreri])
-                                        && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + keynamearr[arrreri]))
-                                        key.Add(keyname + constant[i] + keynamearr[arrreri]);
+                                    if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + keynamearr[suffixIndex])
+                                        && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + keynamearr[suffixIndex]))
+                                        key.Add(keyname + constant[i] + keynamearr[suffixIndex]);
                                 }
                                 if (i == constant.Count - 1 && addAfter == 0)
                                 {
@@ -140,15 +140,15 @@ namespace ConsoleApp3
                                 {
                                     if (addAfter == 0) //先往前加一个，再往后加一个
                                     {
-                                        if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + keyname + keynamearr[arrreri])
-                                            && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + keyname + keynamearr[arrreri]))
-                                            key.Add(constant[i] + constant[q] + keyname + keynamearr[arrreri]);
+                                        if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + keyname + keynamearr[suffixIndex])
+                                            && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + keyname + keynamearr[suffixIndex]))
+                                            key.Add(constant[i] + constant[q] + keyname + keynamearr[suffixIndex]);
                                     }
                                     else
                                     {
-                                        if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + keynamearr[arrreri])
-                                            && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + keynamearr[arrreri]))
-                                            key.Add(keyname + constant[i] + constant[q] + keynamearr[arrreri]);
+                                        if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + keynamearr[suffixIndex])
+                                            && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + keynamearr[suffixIndex]))
+                                            key.Add(keyname + constant[i] + constant[q] + keynamearr[suffixIndex]);
                                     }
                                     if (q == constant.Count - 1 && addAfter == 0)
                                     {
@@ -168,15 +168,15 @@ namespace ConsoleApp3
                                     {
                                         if (addAfter == 0) //先往前加一个，再往后加一个
                                         {
-                                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + keyname + keynamearr[arrreri])
-                                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + keyname + keynamearr[arrreri]))
-                                                key.Add(constant[i] + constant[q] + constant[r] + keyname + keynamearr[arrreri]);
+                                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + keyname + keynamearr[suffixIndex])
+                                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + keyname + keynamearr[suffixIndex]))
+                                                key.Add(constant[i] + constant[q] + constant[r] + keyname + keynamearr[suffixIndex]);
                                         }
                                         else
                                         {
-                                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + constant[r] + keynamearr[arrreri])
-                                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + constant[r] + keynamearr[arrreri]))
-                                                key.Add(keyname + constant[i] + constant[q] + constant[r] + keynamearr[arrreri]);
+                                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + constant[r] + keynamearr[suffixIndex])
+                                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + constant[r] + keynamearr[suffixIndex]))
+                                                key.Add(keyname + constant[i] + constant[q] + constant[r] + keynamearr[suffixIndex]);
                                         }
 
                                         if (r == constant.Count - 1 && q == constant.Count - 1 && i == constant.Count - 1 && addAfter == 0)
@@ -201,15 +201,15 @@ namespace ConsoleApp3
                                         {
                                             if (addAfter == 0) //先往前加一个，再往后加一个
                                             {
-                                                if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[arrreri])
-                                                    && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[arrreri]))
-                                                    key.Add(constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[arrreri]);
+                                                if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[suffixIndex])
+                                                    && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[suffixIndex]))
+                                                    key.Add(constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[suffixIndex]);
                                             }
                                             else
                                             {
-                                                if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[arrreri])
-                                                    && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[arrreri]))
-                                                    key.Add(keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[arrreri]);
+                                                if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[suffixIndex])
+                                                    && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[suffixIndex]))
+                                                    key.Add(keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[suffixIndex]);
                                             }
 
                                             if (t == constant.Count - 1 && r == constant.Count - 1 && q == constant.Count - 1 && i == constant.Count - 1 && addAfter == 0)
@@ -226,7 +226,7 @@ namespace ConsoleApp3
                         default:
                             break;
                     }
-                    Console.WriteLine("查找" + keynamearr[arrreri] + "后缀中，查询到的会直接输出出来");
+                    Console.WriteLine("查找" + keynamearr[suffixIndex] + "后缀中，查询到的会直接输出出来");
                     int i1 = 0;
                     List<Thread> threads = new List<Thread>();
                     while (i1 < key.Count)
