@@ -18,7 +18,7 @@ namespace ConsoleApp3
         static List<string> key = new List<string>(); //域名名称
         private static string keyname;
         private static string keylength = "4"; //域名键长度
-        private static string keyname1 = "1"; //输入域名
+        private static string suffixInput = "1"; //输入的后缀选项或后缀
         static List<string> keynamearr = new List<string>(); //域名后缀
         private static int editInfo = 8;
         private static int TTime = Convert.ToInt32(ConfigurationManager.AppSettings["ThreadTime"]);
@@ -37,9 +37,9 @@ namespace ConsoleApp3
             keylength = Console.ReadLine();
 
             Console.WriteLine("请选择域名后缀：0全部,1.com,2.net,3.club,4.vip,5.top,6.xyz,7.icu,8.cn,9.net.cn,10:手动输入");
-            keyname1 = Console.ReadLine();
+            suffixInput = Console.ReadLine();
             keynamearr = new List<string>();
-            switch (keyname1)
+            switch (suffixInput)
             {
                 case "1":
                     keynamearr.Add(".com");
@@ -70,8 +70,8 @@ namespace ConsoleApp3
                     break;
                 case "10":
                     Console.WriteLine("请输入域名后缀，带.");
-                    keyname1 = Console.ReadLine();
-                    keynamearr.Add(keyname1);
+                    suffixInput = Console.ReadLine();
+                    keynamearr.Add(suffixInput);
                     editInfo = editInfo + 1;
                     break;
                 case "0":
