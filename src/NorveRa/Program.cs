@@ -19,7 +19,7 @@ namespace ConsoleApp3
         private static string keyname;
         private static string keylength = "4"; //域名键长度
         private static string suffixInput = "1"; //输入的后缀选项或后缀
-        static List<string> keynamearr = new List<string>(); //域名后缀
+        static List<string> suffixes = new List<string>(); //域名后缀
         private static int editInfo = 8;
         private static int TTime = Convert.ToInt32(ConfigurationManager.AppSettings["ThreadTime"]);
         private static int ErrTTime = Convert.ToInt32(ConfigurationManager.AppSettings["ErrThreadTime"]);
@@ -38,52 +38,52 @@ namespace ConsoleApp3
 
             Console.WriteLine("请选择域名后缀：0全部,1.com,2.net,3.club,4.vip,5.top,6.xyz,7.icu,8.cn,9.net.cn,10:手动输入");
             suffixInput = Console.ReadLine();
-            keynamearr = new List<string>();
+            suffixes = new List<string>();
             switch (suffixInput)
             {
                 case "1":
-                    keynamearr.Add(".com");
+                    suffixes.Add(".com");
                     break;
                 case "2":
-                    keynamearr.Add(".net");
+                    suffixes.Add(".net");
                     break;
                 case "3":
-                    keynamearr.Add(".club");
+                    suffixes.Add(".club");
                     break;
                 case "4":
-                    keynamearr.Add(".vip");
+                    suffixes.Add(".vip");
                     break;
                 case "5":
-                    keynamearr.Add(".top");
+                    suffixes.Add(".top");
                     break;
                 case "6":
-                    keynamearr.Add(".xyz");
+                    suffixes.Add(".xyz");
                     break;
                 case "7":
-                    keynamearr.Add(".icu");
+                    suffixes.Add(".icu");
                     break;
                 case "8":
-                    keynamearr.Add(".cn");
+                    suffixes.Add(".cn");
                     break;
                 case "9":
-                    keynamearr.Add(".net.cn");
+                    suffixes.Add(".net.cn");
                     break;
                 case "10":
                     Console.WriteLine("请输入域名后缀，带.");
                     suffixInput = Console.ReadLine();
-                    keynamearr.Add(suffixInput);
+                    suffixes.Add(suffixInput);
                     editInfo = editInfo + 1;
                     break;
                 case "0":
-                    keynamearr.Add(".com");
-                    keynamearr.Add(".net");
-                    keynamearr.Add(".club");
-                    keynamearr.Add(".vip");
-                    keynamearr.Add(".top");
-                    keynamearr.Add(".xyz");
-                    keynamearr.Add(".icu");
-                    keynamearr.Add(".cn");
-                    keynamearr.Add(".net.cn");
+                    suffixes.Add(".com");
+                    suffixes.Add(".net");
+                    suffixes.Add(".club");
+                    suffixes.Add(".vip");
+                    suffixes.Add(".top");
+                    suffixes.Add(".xyz");
+                    suffixes.Add(".icu");
+                    suffixes.Add(".cn");
+                    suffixes.Add(".net.cn");
                     break;
                 default:
                     Console.WriteLine("错误，请重试");
@@ -97,16 +97,16 @@ namespace ConsoleApp3
             {
                 int addAfter = 0;
                 int addCount = Convert.ToInt32(keylength) - keyname.Length;
-                for (int suffixIndex = 0; suffixIndex < keynamearr.Count; suffixIndex++)
+                for (int suffixIndex = 0; suffixIndex < suffixes.Count; suffixIndex++)
                 {
                     addAfter = 0;
                     switch (addCount)
                     {
                         case 0:
                             key = new List<string>();
-                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + keynamearr[suffixIndex])
-                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + keynamearr[suffixIndex]))
-                                key.Add(keyname + keynamearr[suffixIndex]);
+                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + suffixes[suffixIndex])
+                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + suffixes[suffixIndex]))
+                                key.Add(keyname + suffixes[suffixIndex]);
                             break;
                         case 1:
                             key = new List<string>();
@@ -114,15 +114,15 @@ namespace ConsoleApp3
                             {
                                 if (addAfter == 0) //先往前加一个，再往后加一个
                                 {
-                                    if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + keyname + keynamearr[suffixIndex])
-                                        && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + keyname + keynamearr[suffixIndex]))
-                                        key.Add(constant[i] + keyname + keynamearr[suffixIndex]);
+                                    if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + keyname + suffixes[suffixIndex])
+                                        && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + keyname + suffixes[suffixIndex]))
+                                        key.Add(constant[i] + keyname + suffixes[suffixIndex]);
                                 }
                                 else
                                 {
-                                    if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + keynamearr[suffixIndex])
-                                        && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + keynamearr[suffixIndex]))
-                                        key.Add(keyname + constant[i] + keynamearr[suffixIndex]);
+                                    if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + suffixes[suffixIndex])
+                                        && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + suffixes[suffixIndex]))
+                                        key.Add(keyname + constant[i] + suffixes[suffixIndex]);
                                 }
                                 if (i == constant.Count - 1 && addAfter == 0)
                                 {
@@ -140,15 +140,15 @@ namespace ConsoleApp3
                                 {
                                     if (addAfter == 0) //先往前加一个，再往后加一个
                                     {
-                                        if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + keyname + keynamearr[suffixIndex])
-                                            && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + keyname + keynamearr[suffixIndex]))
-                                            key.Add(constant[i] + constant[q] + keyname + keynamearr[suffixIndex]);
+                                        if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + keyname + suffixes[suffixIndex])
+                                            && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + keyname + suffixes[suffixIndex]))
+                                            key.Add(constant[i] + constant[q] + keyname + suffixes[suffixIndex]);
                                     }
                                     else
                                     {
-                                        if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + keynamearr[suffixIndex])
-                                            && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + keynamearr[suffixIndex]))
-                                            key.Add(keyname + constant[i] + constant[q] + keynamearr[suffixIndex]);
+                                        if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + suffixes[suffixIndex])
+                                            && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + suffixes[suffixIndex]))
+                                            key.Add(keyname + constant[i] + constant[q] + suffixes[suffixIndex]);
                                     }
                                     if (q == constant.Count - 1 && addAfter == 0)
                                     {
@@ -168,15 +168,15 @@ namespace ConsoleApp3
                                     {
                                         if (addAfter == 0) //先往前加一个，再往后加一个
                                         {
-                                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + keyname + keynamearr[suffixIndex])
-                                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + keyname + keynamearr[suffixIndex]))
-                                                key.Add(constant[i] + constant[q] + constant[r] + keyname + keynamearr[suffixIndex]);
+                                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + keyname + suffixes[suffixIndex])
+                                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + keyname + suffixes[suffixIndex]))
+                                                key.Add(constant[i] + constant[q] + constant[r] + keyname + suffixes[suffixIndex]);
                                         }
                                         else
                                         {
-                                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + constant[r] + keynamearr[suffixIndex])
-                                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + constant[r] + keynamearr[suffixIndex]))
-                                                key.Add(keyname + constant[i] + constant[q] + constant[r] + keynamearr[suffixIndex]);
+                                            if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + constant[r] + suffixes[suffixIndex])
+                                                && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + constant[r] + suffixes[suffixIndex]))
+                                                key.Add(keyname + constant[i] + constant[q] + constant[r] + suffixes[suffixIndex]);
                                         }
 
                                         if (r == constant.Count - 1 && q == constant.Count - 1 && i == constant.Count - 1 && addAfter == 0)
@@ -201,15 +201,15 @@ namespace ConsoleApp3
                                         {
                                             if (addAfter == 0) //先往前加一个，再往后加一个
                                             {
-                                                if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[suffixIndex])
-                                                    && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[suffixIndex]))
-                                                    key.Add(constant[i] + constant[q] + constant[r] + constant[t] + keyname + keynamearr[suffixIndex]);
+                                                if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + suffixes[suffixIndex])
+                                                    && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + constant[i] + constant[q] + constant[r] + constant[t] + keyname + suffixes[suffixIndex]))
+                                                    key.Add(constant[i] + constant[q] + constant[r] + constant[t] + keyname + suffixes[suffixIndex]);
                                             }
                                             else
                                             {
-                                                if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[suffixIndex])
-                                                    && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[suffixIndex]))
-                                                    key.Add(keyname + constant[i] + constant[q] + constant[r] + constant[t] + keynamearr[suffixIndex]);
+                                                if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + keyname + constant[i] + constant[q] + constant[r] + constant[t] + suffixes[suffixIndex])
+                                                    && !Directory.Exists(Environment.CurrentDirectory + "/cz/" + keyname + constant[i] + constant[q] + constant[r] + constant[t] + suffixes[suffixIndex]))
+                                                    key.Add(keyname + constant[i] + constant[q] + constant[r] + constant[t] + suffixes[suffixIndex]);
                                             }
 
                                             if (t == constant.Count - 1 && r == constant.Count - 1 && q == constant.Count - 1 && i == constant.Count - 1 && addAfter == 0)
@@ -226,7 +226,7 @@ namespace ConsoleApp3
                         default:
                             break;
                     }
-                    Console.WriteLine("查找" + keynamearr[suffixIndex] + "后缀中，查询到的会直接输出出来");
+                    Console.WriteLine("查找" + suffixes[suffixIndex] + "后缀中，查询到的会直接输出出来");
                     int i1 = 0;
                     List<Thread> threads = new List<Thread>();
                     while (i1 < key.Count)
