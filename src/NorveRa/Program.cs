@@ -233,7 +233,7 @@ namespace ConsoleApp3
                     {
                         try
                         {
-                            ParameterizedThreadStart t1 = new ParameterizedThreadStart(Calculate);
+                            ParameterizedThreadStart t1 = new ParameterizedThreadStart(CheckDomain);
                             Thread t = new Thread(t1);
                             t.Start(i1);
                             threads.Add(t);
@@ -255,7 +255,7 @@ namespace ConsoleApp3
             Console.WriteLine("");
             Console.ReadLine();
         }
-        public static void Calculate(Object i) //查询域名并记录结果
+        public static void CheckDomain(Object i) //查询域名并记录结果
         {
                 if (!Directory.Exists(Environment.CurrentDirectory + "/bcz/" + key[Convert.ToInt32(i)])
                 || !Directory.Exists(Environment.CurrentDirectory + "/cz/" + key[Convert.ToInt32(i)]))
